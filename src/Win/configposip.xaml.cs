@@ -68,7 +68,7 @@ namespace DorveTor.Win
             // in TransactionMediaInitialization.
             if (string.IsNullOrEmpty(txtPosIP.Text))
             {
-                FarsiMessageBox.MessageBox.Show("هشدار", "لطفا IP دستگاه کارت خوان را وارد نمایید.", FarsiMessageBox.MessageBox.Buttons.ok, FarsiMessageBox.MessageBox.Icons.warning);
+                FarsiMessageBox.MessageBox.Show("هشدار", "لطفا IP دستگاه کارت خوان را وارد نمایید.", FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Warning);
                 return;
             }
             // CreateSubKey opens the key or creates it, under the current user only; the window
@@ -113,7 +113,7 @@ namespace DorveTor.Win
                 if (string.IsNullOrEmpty(PublicProperty.PosIpNumber))
                 {
                     FarsiMessageBox.MessageBox.Show("هشدار", "مقدار آدرس دستگاه کارت خوان نمی تواند خالی باشد",
-                        FarsiMessageBox.MessageBox.Buttons.ok, FarsiMessageBox.MessageBox.Icons.warning);
+                        FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Warning);
                     // True here means "stop", not "success"; the caller aborts on true.
                     return true;
                 }
