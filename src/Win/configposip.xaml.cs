@@ -71,9 +71,9 @@ namespace DorveTor.Win
                 FarsiMessageBox.MessageBox.Show("هشدار", "لطفا IP دستگاه کارت خوان را وارد نمایید.", FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Warning);
                 return;
             }
-            // CreateSubKey opens the key or creates it, under the current user only; the window
-            // reads the same key when it loads.
-            var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\AsanPos");
+            // CreateSubKey opens the program's key or creates it, under the current user only; this
+            // window reads it when it loads, and the main window reads the address there for a purchase.
+            var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\ValdeTo");
 
             if (!string.IsNullOrEmpty(txtPosIP.Text))
             {
@@ -98,7 +98,7 @@ namespace DorveTor.Win
             // LAN mode is what makes TransactionMediaInitialization require and apply the IP
             // address.
             _mediaType = MediaType.Lan;
-            var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\AsanPos");
+            var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\ValdeTo");
 
             // If the value has never been saved, GetValue returns null and the box stays empty.
             txtPosIP.Text = (string)regKey?.GetValue("IPAddress");
