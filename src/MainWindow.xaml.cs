@@ -431,9 +431,8 @@ namespace DorveTor
                 txtPayment.Select((txtPayment.Text).Length, 0);
             }
 
-            if (chkAutoSendToPos.IsChecked == true)
+            if (chkAutoSendToPos.IsChecked == true && Math.Abs(price) != 0d)
             {
-                txtPayment.Text = price.ToString(CultureInfo.InvariantCulture);
                 SendToPos();
             }
 
