@@ -307,7 +307,7 @@ namespace DorveTor
             }
             _PcPosFactory.Initialization(_responseLanguage, 0, _asyncType);
             var posResult = new PosResult();
-            if (Math.Abs(price) == 0d)
+            if (Math.Abs(price) == 0d || chkEditPrice.IsChecked == true)
             {
                 handpeice = Convert.ToDouble(txtPayment.Text);
                 posResult = _PcPosFactory.PcStarterPurchase(handpeice.ToString(), string.Empty, string.Empty,
