@@ -231,7 +231,17 @@ namespace DorveTor
             {
                 var MyAccess = $"{AppDomain.CurrentDomain.BaseDirectory}AccessDatabaseEngine.exe";
                 var arg = $"/quiet";
-                System.Diagnostics.Process.Start(MyAccess, arg);
+                System.Diagnostics.Process.Start(MyAccess, arg)?.WaitForExit();
+            }
+
+            var dbPath = $"{AppDomain.CurrentDomain.BaseDirectory}Database11.mdb";
+            if (!System.IO.File.Exists(dbPath))
+            {
+                dynamic catalog = Activator.CreateInstance(Type.GetTypeFromProgID("ADOX.Catalog"));
+                catalog.Create($"Provider=Microsoft.ACE.OLEDB.12.0;Data Source={dbPath};Jet OLEDB:Engine Type=5;");
+                catalog.ActiveConnection.Execute(
+                    "CREATE TABLE TblResult (Price TEXT(255), SanadNumber LONG, TarakoneshNumber TEXT(255), GetTime TEXT(255), CustomerNumber LONG, Result TEXT(255))");
+                catalog.ActiveConnection.Close();
             }
 
           
