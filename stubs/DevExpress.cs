@@ -28,7 +28,6 @@ namespace DevExpress.Xpf.Bars
     public enum BarItemAlignment
     {
         Default,
-        Near,
         Far
     }
 
