@@ -106,9 +106,9 @@ namespace DorveTor
             if (PublicProperty.clinet1 != null)
 
             {
-                try
+                while (true)
                 {
-                    while (true)
+                    try
                     {
                         IPEndPoint s = new IPEndPoint(IPAddress.Any, 0);
                         byts = PublicProperty.clinet1.Receive(ref s);
@@ -123,10 +123,9 @@ namespace DorveTor
                      
 
                     }
-                  
-                }
-                catch (Exception)
-                {
+                    catch (Exception)
+                    {
+                    }
                 }
                 
             }
@@ -255,10 +254,12 @@ namespace DorveTor
             }
             btnShowIP.Content = ShowIP();
 
-            if (_PcPosFactory == null) _PcPosFactory = new PcPosFactory();
-
-            _PcPosFactory.CardSwiped += MainForm._PosClient_CardSwiped;
-            _PcPosFactory.PosResultReceived += MainForm._PosClient_PosResultReceived;
+            if (_PcPosFactory == null)
+            {
+                _PcPosFactory = new PcPosFactory();
+                _PcPosFactory.CardSwiped += MainForm._PosClient_CardSwiped;
+                _PcPosFactory.PosResultReceived += MainForm._PosClient_PosResultReceived;
+            }
             RunThread();
             var autoSend=connectionKey?.GetValue("chkAutoSendToPos");
             if (!string.IsNullOrEmpty(Convert.ToString(autoSend)))
@@ -308,6 +309,7 @@ namespace DorveTor
                 {
                    FarsiMessageBox.MessageBox.Show("هشدار", "لطفا ابتدا IP دستگاه کارتخوان را وارد نمایید "
                         , FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Information);
+                    return;
                 }
                 else
                 {
@@ -435,13 +437,14 @@ namespace DorveTor
 
         private void TxtPayment_OnEditValueChanged(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {
+            var text = txtPayment.Text;
             if (!string.IsNullOrEmpty(txtPayment.Text))
             {
                 txtPayment.Text = $"{double.Parse(txtPayment.Text.Replace(",", "")):N0}";
                 txtPayment.Select((txtPayment.Text).Length, 0);
             }
 
-            if (chkAutoSendToPos.IsChecked == true && Math.Abs(price) != 0d)
+            if (chkAutoSendToPos.IsChecked == true && Math.Abs(price) != 0d && txtPayment.Text == text)
             {
                 SendToPos();
             }

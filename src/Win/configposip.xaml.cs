@@ -152,8 +152,7 @@ namespace DorveTor.Win
                         {
                             txtresult.Text = "ارتباط با موفقیت انجام شد. ...";
                             txtresult.Foreground = Brushes.Green;
-                            System.Threading.Thread.Sleep(4000);
-                            Close();
+                            Task.Delay(4000).ContinueWith(t => Close(), TaskScheduler.FromCurrentSynchronizationContext());
                         });
                     else
                     {
@@ -161,8 +160,7 @@ namespace DorveTor.Win
                         {
                             txtresult.Text = "ارتباط با موفقیت انجام شد. ...";
                             txtresult.Foreground = Brushes.Green;
-                            System.Threading.Thread.Sleep(4000);
-                            Close();
+                            Task.Delay(4000).ContinueWith(t => Close(), TaskScheduler.FromCurrentSynchronizationContext());
                         });
                     }
 
@@ -182,8 +180,8 @@ namespace DorveTor.Win
                     {
                         txtresult.Text = "لطفا ارتباط خود با دستگاه را بررسی بفرمایید .";
                         txtresult.Foreground = Brushes.Red;
-                        System.Threading.Thread.Sleep(2000);
                     });
+                    System.Threading.Thread.Sleep(2000);
                 }
             }
         }
