@@ -32,15 +32,15 @@ namespace DorveTor
         #region Variable
         Thread thdUDPServer;
         private PosResult posResult = new PosResult();
-        private PosResult posResult2 = new PosResult();
+        private PosResult lastPosResult = new PosResult();
 
         double price;
-        public double handpeice;
-        int shs;
+        public double purchasePrice;
+        int sanadNumber;
         int KarbarNum;
-        private UdpClient clinet1;
+        private UdpClient udpClient;
         MainForm MainForm = new MainForm();
-        byte[] byts;
+        byte[] datagram;
         RegistryKey connectionKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ValdeTo");
 
         private PcPosFactory _PcPosFactory;
@@ -51,7 +51,7 @@ namespace DorveTor
         private ReportAction _reportAction = ReportAction.ResultReport;
         private ReportFilterType _reportFilterType = ReportFilterType.StarterCode;
         private Dictionary<String, String> PrintList = new Dictionary<string, string>();
-        private TransactionType _tracsactionType = TransactionType.Purchase;
+        private TransactionType _transactionType = TransactionType.Purchase;
         #endregion
 
         public MainWindow()
@@ -86,40 +86,40 @@ namespace DorveTor
         }
         public void StartUDP()
         {
-            if (PublicProperty.clinet1 != null)
+            if (PublicProperty.udpClient != null)
             {
-                if (PublicProperty.clinet1.Client.IsBound)
+                if (PublicProperty.udpClient.Client.IsBound)
                 {
-                    PublicProperty.clinet1.Client.Dispose();
+                    PublicProperty.udpClient.Client.Dispose();
                 }
             }
 
             int myport = 5858;
-            bool n = (from p in IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners() where p.Port == myport select p).Count() == 1;
+            bool portInUse = (from p in IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners() where p.Port == myport select p).Count() == 1;
 
-            if (!n)
+            if (!portInUse)
             {
-                clinet1 = new UdpClient(5858);
-                PublicProperty.clinet1 = clinet1;
+                udpClient = new UdpClient(myport);
+                PublicProperty.udpClient = udpClient;
             }
 
-            if (PublicProperty.clinet1 != null)
+            if (PublicProperty.udpClient != null)
 
             {
                 while (true)
                 {
                     try
                     {
-                        IPEndPoint s = new IPEndPoint(IPAddress.Any, 0);
-                        byts = PublicProperty.clinet1.Receive(ref s);
+                        IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
+                        datagram = PublicProperty.udpClient.Receive(ref remoteEndPoint);
 
                         
-                        price = BitConverter.ToDouble(byts, 0);
-                        shs = BitConverter.ToInt32(byts, 8);
-                        KarbarNum = BitConverter.ToInt32(byts, 16);
+                        price = BitConverter.ToDouble(datagram, 0);
+                        sanadNumber = BitConverter.ToInt32(datagram, 8);
+                        KarbarNum = BitConverter.ToInt32(datagram, 16);
                         
-                        Dispatcher.Invoke(new Action(() => { txtPayment.Text =Convert.ToString(price, CultureInfo.InvariantCulture) ;
-                            txtSanad.Text = Convert.ToString(shs,CultureInfo.InvariantCulture); }));
+                        Dispatcher.Invoke(() => { txtPayment.Text =Convert.ToString(price, CultureInfo.InvariantCulture) ;
+                            txtSanad.Text = Convert.ToString(sanadNumber,CultureInfo.InvariantCulture); });
                      
 
                     }
@@ -168,8 +168,8 @@ namespace DorveTor
                 txtPayment.IsEnabled = false;
                 btnSendMoneyToPos.IsEnabled = false;
                 var bc = new BrushConverter();
-                Brush aruusGrasBrush = (Brush)bc.ConvertFromString("#FFE0DEDE");
-                txtPayment.Background = aruusGrasBrush;
+                Brush grayBrush = (Brush)bc.ConvertFromString("#FFE0DEDE");
+                txtPayment.Background = grayBrush;
                 
                     connectionKey?.SetValue("chkAutoSendToPos", "True");
 
@@ -228,9 +228,8 @@ namespace DorveTor
             }
             if (baseKey == null || count == 0)
             {
-                var MyAccess = $"{AppDomain.CurrentDomain.BaseDirectory}AccessDatabaseEngine.exe";
-                var arg = $"/quiet";
-                System.Diagnostics.Process.Start(MyAccess, arg)?.WaitForExit();
+                var installerPath = $"{AppDomain.CurrentDomain.BaseDirectory}AccessDatabaseEngine.exe";
+                System.Diagnostics.Process.Start(installerPath, "/quiet")?.WaitForExit();
             }
 
             var dbPath = $"{AppDomain.CurrentDomain.BaseDirectory}Database11.mdb";
@@ -246,8 +245,8 @@ namespace DorveTor
           
             var connectionKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ValdeTo");
 
-            string IpAdress = (string)connectionKey?.GetValue("IPAddress");
-            if (string.IsNullOrEmpty(IpAdress))
+            string ipAddress = (string)connectionKey?.GetValue("IPAddress");
+            if (string.IsNullOrEmpty(ipAddress))
             {
                FarsiMessageBox.MessageBox.Show("اخطار", "لطفا IP دستگاه را وارد نمایید  "
                     , FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Warning);
@@ -304,8 +303,8 @@ namespace DorveTor
             {
                 RegistryKey connectionKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ValdeTo");
 
-                string IpAdress = (string)connectionKey?.GetValue("IPAddress");
-                if (string.IsNullOrEmpty(IpAdress))
+                string ipAddress = (string)connectionKey?.GetValue("IPAddress");
+                if (string.IsNullOrEmpty(ipAddress))
                 {
                    FarsiMessageBox.MessageBox.Show("هشدار", "لطفا ابتدا IP دستگاه کارتخوان را وارد نمایید "
                         , FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Information);
@@ -313,56 +312,56 @@ namespace DorveTor
                 }
                 else
                 {
-                    _PcPosFactory.SetLan(IpAdress);
+                    _PcPosFactory.SetLan(ipAddress);
                 }
 
             }
             _PcPosFactory.Initialization(_responseLanguage, 0, _asyncType);
-            var posResult = new PosResult();
+            PosResult posResult;
             if (Math.Abs(price) == 0d || chkEditPrice.IsChecked == true)
             {
-                handpeice = Convert.ToDouble(txtPayment.Text);
-                posResult = _PcPosFactory.PcStarterPurchase(handpeice.ToString(), string.Empty, string.Empty,
+                purchasePrice = Convert.ToDouble(txtPayment.Text);
+                posResult = _PcPosFactory.PcStarterPurchase(purchasePrice.ToString(), string.Empty, string.Empty,
                     string.Empty);
             }
             else
             {
                 posResult = _PcPosFactory.PcStarterPurchase(price.ToString(), string.Empty, string.Empty, string.Empty);
-                handpeice = price;
+                purchasePrice = price;
             }
             if (_asyncType == AsyncType.None && posResult != null)
             {
                 MainForm.PurchaseResultReceived(posResult);
-                posResult2 = posResult;
+                lastPosResult = posResult;
 
-                ShowResultToUSer();
+                ShowResultToUser();
                 
 
             }
         }
 
-        public void ShowResultToUSer()
+        public void ShowResultToUser()
         {
             if (System.Windows.Application.Current.MainWindow is MainWindow mainWindow)
                 if (Dispatcher.CheckAccess())
                     Dispatcher.Invoke(
                         new System.Windows.Forms.MethodInvoker(() =>
                         {
-                            txtMessage.Text = posResult2.ResponseDescription;
+                            txtMessage.Text = lastPosResult.ResponseDescription;
                             price = 0;
                             EraseTextbox();
 
                         }));
                 else
                 {
-                    txtMessage.Text = posResult2.ResponseDescription;
+                    txtMessage.Text = lastPosResult.ResponseDescription;
                     price = 0;
                     EraseTextbox();
 
 
                 }
 
-            AddTrancAction();
+            AddTransaction();
         }
 
 
@@ -392,14 +391,14 @@ namespace DorveTor
         }
 
 
-        public void AddTrancAction()
+        public void AddTransaction()
         {
             OleDbConnection sql =
                 new OleDbConnection(
                     $"Provider=Microsoft.ACE.OLEDB.12.0;Data Source= Provider=Microsoft.ACE.OLEDB.12.0;Data Source={AppDomain.CurrentDomain.BaseDirectory}Database11.mdb;Persist Security Info=False;");
 
             sql.Open();
-            DateTime t1 = DateTime.Now;
+            DateTime now = DateTime.Now;
 
 
             OleDbCommand cmd = new OleDbCommand();
@@ -409,16 +408,16 @@ namespace DorveTor
                 "Values(@Price, @SanadNumber, @TarakoneshNumber, @GetTime, @CustomerNumber,@Result)";
 
             PersianCalendar pc = new System.Globalization.PersianCalendar();
-            String convertedYear = pc.GetYear(t1).ToString();
-            String convertedMonth = pc.GetMonth(t1).ToString();
-            String convertedDay = pc.GetDayOfMonth(t1).ToString();
+            String convertedYear = pc.GetYear(now).ToString();
+            String convertedMonth = pc.GetMonth(now).ToString();
+            String convertedDay = pc.GetDayOfMonth(now).ToString();
             string fullDateDate = $"{convertedYear}/{convertedMonth}/{convertedDay}";
 
-            cmd.Parameters.AddWithValue("Price", handpeice.ToString());
-            cmd.Parameters.AddWithValue("SanadNumber", shs);
-            if (posResult2?.TraceNumber != null)
+            cmd.Parameters.AddWithValue("Price", purchasePrice.ToString());
+            cmd.Parameters.AddWithValue("SanadNumber", sanadNumber);
+            if (lastPosResult?.TraceNumber != null)
             {
-                cmd.Parameters.AddWithValue("TarakoneshNumber", posResult2.TraceNumber);
+                cmd.Parameters.AddWithValue("TarakoneshNumber", lastPosResult.TraceNumber);
             }
             else
             {
@@ -427,7 +426,7 @@ namespace DorveTor
 
             cmd.Parameters.AddWithValue("GetTime", fullDateDate);
             cmd.Parameters.AddWithValue("CustomerNumber", KarbarNum);
-            cmd.Parameters.AddWithValue("Result",$"{posResult2?.ResponseDescription}");
+            cmd.Parameters.AddWithValue("Result",$"{lastPosResult?.ResponseDescription}");
                 cmd.Connection = sql;
             cmd.ExecuteNonQuery();
             sql.Close();
@@ -441,7 +440,7 @@ namespace DorveTor
             if (!string.IsNullOrEmpty(txtPayment.Text))
             {
                 txtPayment.Text = $"{double.Parse(txtPayment.Text.Replace(",", "")):N0}";
-                txtPayment.Select((txtPayment.Text).Length, 0);
+                txtPayment.Select(txtPayment.Text.Length, 0);
             }
 
             if (chkAutoSendToPos.IsChecked == true && Math.Abs(price) != 0d && txtPayment.Text == text)
@@ -513,17 +512,17 @@ namespace DorveTor
         {
             txtPayment.IsReadOnly = false;
             var bc = new BrushConverter();
-            Brush aruusGrasBrush = (Brush)bc.ConvertFromString("#ffffff");
+            Brush whiteBrush = (Brush)bc.ConvertFromString("#ffffff");
            
-            txtPayment.Background = aruusGrasBrush;
+            txtPayment.Background = whiteBrush;
         }
 
         private void ChkEditPrice_OnUnchecked(object sender, RoutedEventArgs e)
         {
             txtPayment.IsReadOnly = true;
             var bc = new BrushConverter();
-            Brush aruusGrasBrush = (Brush)bc.ConvertFromString("#FFE0DEDE");
-            txtPayment.Background = aruusGrasBrush;
+            Brush grayBrush = (Brush)bc.ConvertFromString("#FFE0DEDE");
+            txtPayment.Background = grayBrush;
         }
 
         private void BtnMainWinHelp_OnItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
@@ -534,8 +533,8 @@ namespace DorveTor
 
         private void About_OnItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
         {
-            var abw=new winAbout();
-            abw.ShowDialog();
+            var aboutWindow=new winAbout();
+            aboutWindow.ShowDialog();
         }
     }
 }

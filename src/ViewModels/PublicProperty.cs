@@ -7,7 +7,7 @@ namespace DorveTor.ViewModels
         public static string result { get; set; }
         public static string PosIpNumber;
         public static bool Eraser=false;
-        public static UdpClient clinet1;
+        public static UdpClient udpClient;
 
     }
 }

@@ -16,7 +16,7 @@ namespace DorveTor.Win
             InitializeComponent();
         }
 
-        public void AddTrancAction()
+        public void LoadTransactions()
         {
             OleDbConnection cn = new OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;Data Source= Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "Database11.mdb;Persist Security Info=False;");
             cn.Open();
@@ -52,7 +52,7 @@ namespace DorveTor.Win
                 btnDelete.IsEnabled = true;
                 btnForgetPassword.IsEnabled = true;
             }
-            AddTrancAction();  
+            LoadTransactions();  
         }
 
         private void Report_OnPreviewKeyDown(object sender, KeyEventArgs e)
@@ -94,7 +94,7 @@ namespace DorveTor.Win
 
             DataGrid.ItemsSource = null;
 
-            AddTrancAction();
+            LoadTransactions();
         }
 
         private void BtnReportHelp_OnItemClick(object sender, RoutedEventArgs e)

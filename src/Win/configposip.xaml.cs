@@ -51,7 +51,7 @@ namespace DorveTor.Win
 
         private System.Collections.Generic.Dictionary<string, string> PrintList;
 
-        private TransactionType _tracsactionType;
+        private TransactionType _transactionType;
 
         #endregion
 
