@@ -14,7 +14,7 @@ namespace DorveTor.Win
     {
         #region Properties
 
-        RegistryKey connectionKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Password");
+        RegistryKey passwordKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Password");
 
         #endregion
         public AskPassForDelete()
@@ -34,7 +34,7 @@ namespace DorveTor.Win
             }
             else
             {
-                string currentpass = (string)connectionKey?.GetValue("CurrentPass");
+                string currentpass = (string)passwordKey?.GetValue("CurrentPass");
 
                 if (txtPassRequest.Text == currentpass)
                 {

@@ -11,7 +11,7 @@ namespace DorveTor.Win
     /// </summary>
     public partial class CheangPssword
     {
-        public string CurentPass { get; set; }
+        public string CurrentPass { get; set; }
         public CheangPssword()
         {
             InitializeComponent();
@@ -62,8 +62,7 @@ namespace DorveTor.Win
 
                     if (!string.IsNullOrEmpty(answer))
                     {
-                    string ansewr = txtAnswer.Text;
-                        if (answer == ansewr)
+                        if (answer == txtAnswer.Text)
                     {
                         //New Password
                         if (txtnewpass.Text == txtRepatPassword.Text)
@@ -88,7 +87,7 @@ namespace DorveTor.Win
                     }
                     else
                     {
-                        DialogResult dr = MessageBox.Show("هشدار ", "پاسخ محرمانه صحیح  نمیباشد  ", MessageBox.Buttons.OK, MessageBox.Icons.Error);
+                        MessageBox.Show("هشدار ", "پاسخ محرمانه صحیح  نمیباشد  ", MessageBox.Buttons.OK, MessageBox.Icons.Error);
                     }
                     }
                 }

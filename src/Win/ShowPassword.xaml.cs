@@ -6,22 +6,22 @@ namespace DorveTor.Win
 {
     public partial class ShowPassword : Window
     {
-        RegistryKey connectionKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Password");
+        RegistryKey passwordKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Password");
 
         public ShowPassword()
         {
             InitializeComponent();
         }
 
-        private void BtnCloseAskPassForDeleteWin_OnClick(object sender, RoutedEventArgs e)
+        private void BtnClose_OnClick(object sender, RoutedEventArgs e)
         {
             Close();
         }
 
-        private void BtnDeleteAllReport_OnClick(object sender, RoutedEventArgs e)
+        private void BtnShowPassword_OnClick(object sender, RoutedEventArgs e)
         {
-            var answer = (string)connectionKey?.GetValue("Answer");
-            var currentPassword = (string)connectionKey?.GetValue("CurrentPass");
+            var answer = (string)passwordKey?.GetValue("Answer");
+            var currentPassword = (string)passwordKey?.GetValue("CurrentPass");
             if (string.IsNullOrEmpty(txtAnswer.Text))
             {
                 FarsiMessageBox.MessageBox.Show("اخطار ", "لطفا پاسخ محرمانه خود را وارد نمایید", FarsiMessageBox.MessageBox.Buttons.OK, FarsiMessageBox.MessageBox.Icons.Error);
